@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace Digger.UI
+{	
+	public class BaseWindow : MonoBehaviour 
+	{
+		public virtual void Start () {}
+	}
+}
