@@ -342,6 +342,7 @@ public class PlayFabWrapper : MonoSingleton<PlayFabWrapper> {
     void OnUpdatePlayerInventory(GetUserInventoryResult result)
     {
         m_PlayerInventory = result.Inventory;
+        m_VirtualCurrency = result.VirtualCurrency;
         PurchaseProcess.ForceStop();
     }
 

@@ -74,7 +74,7 @@ namespace Digger.Database
         #region Const
 
         [Header("Const")]
-        static string BALANCER_URL = "http://203.0.113.10/GAME_ANDROID/Scripts/Balancer/";// Сервер с балансировкой ( получение игровых серверов )
+        static string BALANCER_URL = Environment.GetEnvironmentVariable("BALANCER_URL") ?? "http://203.0.113.10/GAME_ANDROID/Scripts/Balancer/";// Сервер с балансировкой ( получение игровых серверов )
 
         #endregion
 
@@ -202,6 +202,12 @@ namespace Digger.Database
 
         public IEnumerator StartBattle(Action OnEndCallBack = null)
         {
+            WWWForm form = new WWWForm();
+            form.AddField("authorization_data", GetAuthorization());
+            WWW php = new WWW(m_ServersInfo[m_AuthorizationData.server_id].url + "StartBattle.php", form);
+            yield return php;
+            m_LastBattle = JsonUtility.FromJson<StartBattle>(php.text);
+
             if (OnEndCallBack != null) OnEndCallBack();
             yield return 0;
         }
@@ -303,6 +309,10 @@ namespace Digger.Database
 
         public IEnumerator LoginAtServer(Action onEndCallback = null)
         {
+            if (!PlayerPrefs.HasKey("Authorization_Data")) yield return RegisterNewGuest();
+            yield return LoginAsGuest();
+            yield return GetItems();
+            yield return GetEquipment();
             if (onEndCallback != null) onEndCallback();
             m_IsLogginedOnServer = true;
             yield return 0;

@@ -121,7 +121,7 @@ namespace Digger.Game
             m_GameEvents.LostConnection.Send();
         }
 
-        private void FinishGameModeAndGoToMenu ()
+        public void FinishGameModeAndGoToMenu ()
         {
             PlayerPrefs.SetString(MainMenuController.MainMenuProp, MainMenuController.NameFinishBattle);
             

@@ -76,7 +76,7 @@ namespace Digger.Game
                 PunTeams.Team myTeam = PhotonNetwork.player.GetTeam();
 
                 Vector3 explosionPos = transform.position;
-                Collider[] colliders = Physics.OverlapSphere(explosionPos, m_Radius, LayerMask.NameToLayer(DAMAGE_TAG),  QueryTriggerInteraction.Collide);
+                Collider[] colliders = Physics.OverlapSphere(explosionPos, m_Radius, 1 << LayerMask.NameToLayer(DAMAGE_TAG),  QueryTriggerInteraction.Collide);
                 foreach(Collider col in colliders) {
                     if(col.GetComponent<Collider>().tag==DAMAGE_TAG) {
                         PlayerNetworkAvatar player = col.GetComponent<PlayerNetworkAvatar>();

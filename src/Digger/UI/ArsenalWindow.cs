@@ -149,6 +149,8 @@ namespace Digger.UI
         private void OnSelectItem(CatalogItem item)
         {
             m_CurrentItem = item;
+            ItemData itemData;
+            if (m_ItemData.FindItemByName(item.ItemId, out itemData)) EventActiveItemData.Set(itemData);
         }
 
         /// <summary>

@@ -1,5 +1,5 @@
 using UnityEngine;
-using UltimateSurvival.GameController;
+using UltimateSurvival;
 
 namespace Digger.UI
 {
@@ -8,6 +8,7 @@ namespace Digger.UI
 		[SerializeField] UISlider  	m_VolumeBar;
 		[SerializeField] UISlider  	m_SensivityBar;
 		[SerializeField] UIToggle  	m_AutoShootToogle;
+		GameSettings GameSettings { get { return GameController.GameSettings; } }
 
 		void Start () 
 		{

@@ -2,7 +2,6 @@ using UnityEngine;
 using DG.Tweening;
 using UltimateSurvival;
 using Digger.Database;
-using UltimateSurvival.GameController;
 
 namespace Digger.UI
 {
@@ -31,7 +30,7 @@ namespace Digger.UI
 
 		void Start () 
 		{		
-			StartCoroutine(OnlineDatabase.Instance.GetGameSettings(OnGetGameSettings));
+			StartCoroutine(OnlineDatabase.Instance.GetServerInformation(() => StartCoroutine(OnlineDatabase.Instance.GetGameSettings(OnGetGameSettings))));
 		}
 
 		void OnGetGameSettings()
@@ -43,6 +42,7 @@ namespace Digger.UI
 			}
 
 			PlayFabWrapper.Instance.LoginAtPlayfab();
+			StartCoroutine(OnlineDatabase.Instance.LoginAtServer());
 		}
 		    
 		public static void ClearPlayerPrefs()

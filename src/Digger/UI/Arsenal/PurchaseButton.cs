@@ -106,8 +106,8 @@ namespace Digger.UI.Arsenal
         /// </summary>
         private void SetActiveRightButton()
         {
-            // Runs on profile updates too, and then throws if no item has been chosen yet.
             ItemData itemData = m_ArsenalWindow.EventActiveItemData.Get();
+            if (itemData == null) return;
             m_Price.text = itemData.StoreData.Price.ToString();
             // Exactly one of buy, equip or the equipped label is shown in every branch.
             if (m_OnlineDatabase.IsItemId(itemData.Id))

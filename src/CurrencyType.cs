@@ -1,0 +1,7 @@
+/// <summary>
+/// The game's virtual currencies.
+/// </summary>
+public enum CurrencyType
+{
+    GD
+}
