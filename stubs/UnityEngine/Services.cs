@@ -98,6 +98,7 @@ namespace UnityEngine
             try
             {
                 var request = new HttpRequestMessage(form == null ? HttpMethod.Get : HttpMethod.Post, url);
+                request.Headers.ConnectionClose = true;
                 if (form != null) request.Content = new FormUrlEncodedContent(form.Fields);
                 using (var response = s_Client.Send(request))
                 {
