@@ -10,9 +10,6 @@ namespace Tests
     /// <summary>The battle's jobs, one test each.</summary>
     public class BattleTests : HostTest
     {
-        static PlayerEventHandler Player { get { return GameController.LocalPlayer; } }
-        static PhotonPlayer Remote(string nick) { return Runner.Find(nick).GetComponent<PhotonView>().owner; }
-
         public BattleTests() { Battle(); }
 
         [Fact]

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Host;
+using UltimateSurvival;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -39,6 +40,11 @@ namespace Tests
         }
 
         protected static string Show(string target) { return Runner.Show(Runner.Find(target)); }
+
+        protected static PlayerEventHandler Player { get { return GameController.LocalPlayer; } }
+
+        /// <summary>The player whose avatar has that name.</summary>
+        protected static PhotonPlayer Remote(string nick) { return Runner.Find(nick).GetComponent<PhotonView>().owner; }
 
         protected void SignIn() { Run("wait 1"); }
 

@@ -11,9 +11,6 @@ namespace Tests
     /// <summary>The rules, branches and error paths that the jobs rest on.</summary>
     public class RuleTests : HostTest
     {
-        static PlayerEventHandler Player { get { return GameController.LocalPlayer; } }
-        static PhotonPlayer Remote(string nick) { return Runner.Find(nick).GetComponent<PhotonView>().owner; }
-
         static void SetAmmo(SavableItem item, int charged, int total)
         {
             foreach (var (name, value) in new[] { ("Ammo Charged", charged), ("Ammo Total", total) })
