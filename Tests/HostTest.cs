@@ -17,11 +17,12 @@ namespace Tests
         protected Runner Host;
         readonly StringWriter m_Out = new StringWriter();
         readonly TextWriter m_Console = Console.Out;
+        readonly string m_Data = Path.Combine(Path.GetTempPath(), "shooter-tests", Guid.NewGuid().ToString("N"));
 
         protected HostTest()
         {
             Environment.SetEnvironmentVariable("BALANCER_URL", "http://127.0.0.1:8090/");
-            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", Path.Combine(Path.GetTempPath(), "shooter-tests", Guid.NewGuid().ToString("N")));
+            Environment.SetEnvironmentVariable("PERSISTENT_DATA_PATH", m_Data);
             Environment.SetEnvironmentVariable("GAME_SERVER_DATA", null);
             Console.SetOut(m_Out);
             Host = new Runner();
@@ -61,6 +62,7 @@ namespace Tests
         {
             Host.Dispose();
             Console.SetOut(m_Console);
+            Directory.Delete(m_Data, true);
         }
     }
 }

@@ -270,7 +270,7 @@ namespace Tests
         [Fact]
         public void VersionMismatch_ShowsTheUpdateWarningAndStillSignsIn()
         {
-            var data = Path.Combine(Path.GetTempPath(), "shooter-tests", "old-version.json");
+            var data = Path.Combine(Application.persistentDataPath, "old-version.json");
             File.WriteAllText(data, "{\"version\":\"0.9.0\",\"gold\":500,\"items\":[]}");
             System.Environment.SetEnvironmentVariable("GAME_SERVER_DATA", data);
             Restart();

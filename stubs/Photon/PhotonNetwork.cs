@@ -164,7 +164,7 @@ public static class PhotonNetwork
         s_Rooms.Clear();
         s_Players.Clear();
         s_LastViewId = 0;
-        player = new PhotonPlayer(1, true);
+        player = new PhotonPlayer(1);
         room = null;
         connected = false;
         isMessageQueueRunning = true;
@@ -176,7 +176,7 @@ public static class PhotonNetwork
     /// <summary>A remote player joins the current room.</summary>
     public static PhotonPlayer JoinRemote(string nickName)
     {
-        var p = new PhotonPlayer(s_Players.Max(x => x.ID) + 1, false) { NickName = nickName };
+        var p = new PhotonPlayer(s_Players.Max(x => x.ID) + 1) { NickName = nickName };
         room.players.Add(p);
         PunTeams.Refresh();
         Send("OnPhotonPlayerConnected", p);

@@ -8,16 +8,14 @@ public class PhotonPlayer
 {
     public object TagObject;
 
-    internal PhotonPlayer(int id, bool isLocal)
+    internal PhotonPlayer(int id)
     {
         ID = id;
-        IsLocal = isLocal;
         PhotonNetwork.s_Players.Add(this);
     }
 
     public int ID { get; private set; }
     public string NickName { get; set; } = "";
-    public bool IsLocal { get; private set; }
     public Hashtable CustomProperties { get; } = new Hashtable();
 
     /// <summary>Merges the values in; every client, this one too, gets OnPhotonPlayerPropertiesChanged.</summary>
