@@ -56,7 +56,7 @@ namespace UltimateSurvival
             ChangeHealth.AddListener(OnChangeHealth);
             Respawn.AddListener(() => Health.Set(100));
             ChangeEquippedItem.AddListener(OnChangeEquippedItem);
-            Reload.SetStartTryer(() => EquippedWeapon.Get() != null && EquippedWeapon.Get().AmmoTotal > 0 && EquippedWeapon.Get().AmmoCharged < EquippedWeapon.Get().MagazineSize);
+            Reload.SetStartTryer(() => { var w = EquippedWeapon.Get(); return w != null && w.AmmoTotal > 0 && w.AmmoCharged < w.MagazineSize; });
             Aim.SetStartTryer(() => EquippedWeapon.Get() != null && EquippedWeapon.Get().m_AimMode);
         }
 

@@ -277,9 +277,10 @@ namespace UnityEngine
             LoadPendingScene();
         }
 
+        /// <summary>The active behaviours, lazily: callers take a list before calling any of them.</summary>
         static IEnumerable<MonoBehaviour> Behaviours()
         {
-            return s_Objects.ToList().Where(g => g.activeInHierarchy).SelectMany(g => g.m_Components.OfType<MonoBehaviour>().ToList()).Where(b => b.isActiveAndEnabled);
+            return s_Objects.SelectMany(g => g.m_Components.OfType<MonoBehaviour>()).Where(b => b.isActiveAndEnabled);
         }
 
         static void Each(string message)
