@@ -236,7 +236,8 @@ namespace Tests
             Assert.Contains("NotInView", Run("move VisibilityProbe 0 1.6 -20", "wait 0.02"));
             Run("active VisibilityProbe off", "scene MainMenu", "click TestGridBtn", "click TestGridBtn");
             Assert.Equal(2, Runner.Find("TestGrid").transform.childCount);
-            Assert.EndsWith("at (1.00, 0.00, 0.00)", Show("Slot#2"));
+            Assert.EndsWith("at (1.00, 0.00, 0.00)", Show("TestSlot#2"));
+            Assert.DoesNotContain("Exception", Run("click PlayBtn", "wait 1"));
         }
     }
 }

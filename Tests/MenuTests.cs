@@ -163,6 +163,16 @@ namespace Tests
             PlayFabClientAPI.GetUserData(new GetUserDataRequest { Keys = new List<string> { "equipment" } }, r => saved = r.Data["equipment"].Value, null);
             Run("wait 0.1");
             Assert.Contains("\"pistol\":\"Desert Eagle\"", saved);
+
+            // The quest reward TMP goes to the main slot and into the battle's hotbar.
+            for (int i = 0; i < 200; i++) PlayFabWrapper.Instance.CS_RegisterKill();
+            Run("wait 0.1");
+            PlayFabWrapper.Instance.LoginAtPlayfab();
+            Run("wait 0.5", "click CatMain", "click Slot#3");
+            Assert.Contains("text \"TMP\"", Show("WeaponName"));
+            Run("click EquipBtn", "click BackBtn", "click PlayBtn", "wait 1", "click HotSlot2");
+            Assert.Contains("label \"TMP\"", Show("HotSlot2"));
+            Assert.Contains("label \"20/100\"", Show("AmmoText"));
         }
 
         [Fact]
