@@ -99,8 +99,8 @@ namespace Host
                 case "hurt":
                     var from = Avatar(a[0]);
                     var mine = UnityEngine.Object.FindObjectsOfType<PhotonView>().First(v => v.isMine && v.GetComponent<Digger.Game.PlayerNetworkAvatar>() != null);
-                    PhotonNetwork.player.ChangeHP(-(int)F(a[1]));
                     mine.RpcFrom(from.owner, "SynhReceiveDamage", -F(a[1]), mine.transform.position - from.transform.position, mine.transform.position);
+                    PhotonNetwork.player.ChangeHP(-(int)F(a[1]));
                     break;
                 case "hit":
                     var hit = Active(a[0]);

@@ -117,6 +117,17 @@ namespace Tests
         }
 
         [Fact]
+        public void KillOfTheMaster_ScoresTheLastDamager()
+        {
+            Battle();
+            // The master's own hit names him the damager before his HP reaches 0.
+            Run("hit Stalker 100");
+            Assert.Equal(1, PhotonNetwork.player.GetScore());
+            Assert.Equal(1, PhotonNetwork.room.GetTeamScore(PunTeams.Team.blue));
+            Assert.Contains("label \"1\"", Show("EnemyScore"));
+        }
+
+        [Fact]
         public void PlayFabPurchase_RefusedWhenGoldIsShortChangesNothing()
         {
             SignIn();

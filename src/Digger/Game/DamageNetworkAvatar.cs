@@ -39,8 +39,8 @@ namespace Digger.Game
             // Events (enemy hit, to let us know that ssome has been attacked, target ranged)
             if (isMe || isEnemy)
             {
-                photonView.owner.ChangeHP((int)damageData.Delta);
                 photonView.RPC("SynhReceiveDamage", PhotonTargets.All, damageData.Delta, damageData.HitDirection, damageData.HitPoint);
+                photonView.owner.ChangeHP((int)damageData.Delta);
             }
         }
 
