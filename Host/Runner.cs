@@ -25,7 +25,7 @@ namespace Host
             PhotonNetwork.Reset();
             PlayFab.PlayFabClientAPI.Reset();
             Application.version = typeof(Runner).Assembly.GetName().Version.ToString(3);
-            m_GameServer = new GameServer(8090);
+            m_GameServer = new GameServer(8090, System.IO.Path.Combine(Application.persistentDataPath, "GameServer.json"));
             Scenes.Register();
             SceneManager.LoadScene("MainMenu");
             Engine.LoadPendingScene();

@@ -44,6 +44,10 @@ namespace Tests
             Assert.Contains("Request Player Statistic", Run("wait 0.5"));
             Assert.Equal(1, PlayFabWrapper.Instance.GetPlayerStatistics("kills"));
             Assert.Equal(1, newPlayer);
+
+            Restart();
+            SignIn();
+            Assert.Equal(1, PlayFabWrapper.Instance.GetPlayerStatistics("kills"));
         }
 
         [Fact]
@@ -76,9 +80,9 @@ namespace Tests
             string authorization = PlayerPrefs.GetString("Authorization_Data");
             string id = OnlineDatabase.Instance.PlayerProfile.profile_id;
 
-            Object.FindObjectOfType<MainMenuController>().StartCoroutine(OnlineDatabase.Instance.LoginAtServer());
-            Run("wait 0.2");
-            Assert.Equal(6, updates);
+            Restart();
+            Assert.DoesNotContain("RegisterNewGuest", Run("wait 1"));
+            Assert.True(OnlineDatabase.Instance.IsLogginedOnServer);
             Assert.Equal(authorization, PlayerPrefs.GetString("Authorization_Data"));
             Assert.Equal(id, OnlineDatabase.Instance.PlayerProfile.profile_id);
         }

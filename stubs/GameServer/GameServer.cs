@@ -1,4 +1,4 @@
-// Game back-end stand-in (plain, not the game's PHP server): balancer and game server over HTTP on 127.0.0.1, state in memory, data from GameServerData.json.
+// Game back-end stand-in (plain, not the game's PHP server): balancer and game server over HTTP on 127.0.0.1, guests and battles kept in a JSON file, data from GameServerData.json.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -13,6 +13,16 @@ public sealed class GameServer : IDisposable
 {
     class Guest { public int Id; public string Key; public int Gold; public string RegDate; public List<int> Items = new List<int>(); public Dictionary<string, int> Equipment = new Dictionary<string, int>(); }
 
+    /// <summary>What the server keeps between starts.</summary>
+    class State
+    {
+        public Dictionary<string, Guest> Guests = new Dictionary<string, Guest>();
+        public Dictionary<int, bool> Battles = new Dictionary<int, bool>(); // battle id -> finished
+        public int LastProfileId, LastBattleId;
+    }
+
+    static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions { IncludeFields = true };
+
     readonly HttpListener m_Listener = new HttpListener();
     readonly object m_Lock = new object();
     readonly int m_Port;
@@ -20,13 +30,15 @@ public sealed class GameServer : IDisposable
     readonly int m_StartGold;
     readonly Dictionary<int, string> m_Slots = new Dictionary<int, string>();
     readonly Dictionary<int, int> m_Prices = new Dictionary<int, int>();
-    readonly Dictionary<string, Guest> m_Guests = new Dictionary<string, Guest>();
-    readonly Dictionary<int, bool> m_Battles = new Dictionary<int, bool>(); // battle id -> finished
-    int m_LastProfileId, m_LastBattleId;
+    readonly string m_StateFile;
+    readonly State m_State;
 
-    public GameServer(int port)
+    /// <summary>Serves on the port; the guests and battles are read from stateFile and written back after each change.</summary>
+    public GameServer(int port, string stateFile)
     {
         m_Port = port;
+        m_StateFile = stateFile;
+        m_State = File.Exists(stateFile) ? JsonSerializer.Deserialize<State>(File.ReadAllText(stateFile), s_Options) : new State();
         string path = Environment.GetEnvironmentVariable("GAME_SERVER_DATA");
         string json;
         if (!string.IsNullOrEmpty(path)) json = File.ReadAllText(path);
@@ -88,6 +100,13 @@ public sealed class GameServer : IDisposable
 
     static string Json(object value) { return JsonSerializer.Serialize(value); }
 
+    /// <summary>Writes the changed state to its file and returns the answer.</summary>
+    string Saved(string answer)
+    {
+        File.WriteAllText(m_StateFile, JsonSerializer.Serialize(m_State, s_Options));
+        return answer;
+    }
+
     string Answer(string name, System.Collections.Specialized.NameValueCollection form, ref int status)
     {
         switch (name)
@@ -96,9 +115,9 @@ public sealed class GameServer : IDisposable
             case "GetGameSettings.php": return Json(new { version = m_Version });
             case "GetRegisterServer.php": return Json(new { server_id = 0 });
             case "RegisterNewGuest.php":
-                var created = new Guest { Id = ++m_LastProfileId, Key = Guid.NewGuid().ToString("N"), Gold = m_StartGold, RegDate = Now() };
-                m_Guests[created.Key] = created;
-                return Json(new { profile_key = created.Key, profile_id = created.Id, server_id = 0 });
+                var created = new Guest { Id = ++m_State.LastProfileId, Key = Guid.NewGuid().ToString("N"), Gold = m_StartGold, RegDate = Now() };
+                m_State.Guests[created.Key] = created;
+                return Saved(Json(new { profile_key = created.Key, profile_id = created.Id, server_id = 0 }));
             case "LoginAsGuest.php": case "GetItems.php": case "GetEquipment.php": case "SetEquipment.php":
             case "BuyItem.php": case "StartBattle.php": case "FinishBattle.php":
                 break;
@@ -109,7 +128,7 @@ public sealed class GameServer : IDisposable
         try
         {
             using (JsonDocument doc = JsonDocument.Parse(form["authorization_data"]))
-                m_Guests.TryGetValue(doc.RootElement.GetProperty("profile_key").GetString() ?? "", out guest);
+                m_State.Guests.TryGetValue(doc.RootElement.GetProperty("profile_key").GetString() ?? "", out guest);
         }
         catch (Exception) { }
         if (guest == null) return "unknown profile";
@@ -129,27 +148,27 @@ public sealed class GameServer : IDisposable
                 if (!int.TryParse(form["item_id"], out id) || !m_Slots.ContainsKey(id)) return "unknown item";
                 guest.Equipment[m_Slots[id]] = id;
                 status = 200;
-                return Json(guest.Equipment);
+                return Saved(Json(guest.Equipment));
             case "BuyItem.php":
                 if (!int.TryParse(form["p_ind"], out id) || !m_Prices.ContainsKey(id)) return "unknown item";
                 if (guest.Gold < m_Prices[id]) return "not enough gold";
                 guest.Gold -= m_Prices[id];
                 if (!guest.Items.Contains(id)) guest.Items.Add(id);
                 status = 200;
-                return Json(new { gold = guest.Gold.ToString() });
+                return Saved(Json(new { gold = guest.Gold.ToString() }));
             case "StartBattle.php":
-                m_Battles[++m_LastBattleId] = false;
+                m_State.Battles[++m_State.LastBattleId] = false;
                 status = 200;
-                return Json(new { battle_id = m_LastBattleId });
+                return Saved(Json(new { battle_id = m_State.LastBattleId }));
             default: // FinishBattle.php
                 int score;
-                if (!int.TryParse(form["battle_id"], out id) || !m_Battles.ContainsKey(id)) return "unknown battle";
-                if (m_Battles[id]) return "battle already finished";
+                if (!int.TryParse(form["battle_id"], out id) || !m_State.Battles.ContainsKey(id)) return "unknown battle";
+                if (m_State.Battles[id]) return "battle already finished";
                 if (!int.TryParse(form["score"], out score)) return "bad score";
-                m_Battles[id] = true;
+                m_State.Battles[id] = true;
                 guest.Gold += score;
                 status = 200;
-                return Json(new { gold = guest.Gold.ToString() });
+                return Saved(Json(new { gold = guest.Gold.ToString() }));
         }
     }
 }

@@ -1,6 +1,7 @@
-// Sign-in and economy service stand-in (plain, not the PlayFab SDK): the client calls, answered in memory on a later frame.
+// Sign-in and economy service stand-in (plain, not the PlayFab SDK): the client calls, answered on a later frame; accounts kept in a JSON file.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text.Json;
 using PlayFab.ClientModels;
@@ -21,16 +22,16 @@ namespace PlayFab
         void Update() { PlayFabClientAPI.Dispatch(); }
     }
 
-    /// <summary>Accounts, inventories, statistics and user data kept in memory; title data from TitleData.json.</summary>
+    /// <summary>Accounts, inventories, statistics and user data kept in PlayFab.json under Application.persistentDataPath; title data from TitleData.json.</summary>
     public static class PlayFabClientAPI
     {
         class Account
         {
             public string PlayFabId, DisplayName;
             public int Gold;
-            public readonly List<string> Items = new List<string>();
-            public readonly Dictionary<string, int> Stats = new Dictionary<string, int>();
-            public readonly Dictionary<string, string> Data = new Dictionary<string, string>();
+            public List<string> Items = new List<string>();
+            public Dictionary<string, int> Stats = new Dictionary<string, int>();
+            public Dictionary<string, string> Data = new Dictionary<string, string>();
         }
 
         class TitleData { public string CatalogVersion; public int StartingGD; public List<CatalogItem> Catalog; }
@@ -40,7 +41,8 @@ namespace PlayFab
         const string Currency = "GD", KillStatistic = "kills", KillReward = "TMP";
         const int KillsForReward = 200;
 
-        static readonly Dictionary<string, Account> s_Accounts = new Dictionary<string, Account>();
+        static readonly JsonSerializerOptions s_Options = new JsonSerializerOptions { IncludeFields = true };
+        static Dictionary<string, Account> s_Accounts = new Dictionary<string, Account>();
         static readonly Queue<(int Frame, Action Run)> s_Queue = new Queue<(int, Action)>();
         static Account s_Login;
         static TitleData s_Title;
@@ -57,8 +59,17 @@ namespace PlayFab
             }
         }
 
-        /// <summary>Host hook: forgets all accounts, the login and the queued callbacks.</summary>
-        public static void Reset() { s_Accounts.Clear(); s_Login = null; s_Queue.Clear(); }
+        static string AccountsFile { get { return Path.Combine(Application.persistentDataPath, "PlayFab.json"); } }
+
+        static void Save() { File.WriteAllText(AccountsFile, JsonSerializer.Serialize(s_Accounts, s_Options)); }
+
+        /// <summary>Host hook: reads the accounts back from their file and forgets the login and the queued callbacks.</summary>
+        public static void Reset()
+        {
+            s_Accounts = File.Exists(AccountsFile) ? JsonSerializer.Deserialize<Dictionary<string, Account>>(File.ReadAllText(AccountsFile), s_Options) : new Dictionary<string, Account>();
+            s_Login = null;
+            s_Queue.Clear();
+        }
 
         public static bool IsClientLoggedIn() { return s_Login != null; }
 
@@ -129,6 +140,7 @@ namespace PlayFab
             Call("UpdateUserData", a =>
             {
                 foreach (var pair in request.Data) a.Data[pair.Key] = pair.Value;
+                Save();
                 return new UpdateUserDataResult();
             }, resultCallback, errorCallback);
         }
@@ -146,6 +158,7 @@ namespace PlayFab
                 if (a.Gold < price) throw new Refusal("Insufficient funds");
                 a.Gold -= (int)price;
                 a.Items.Add(item.ItemId);
+                Save();
                 return new PurchaseItemResult();
             }, resultCallback, errorCallback);
         }
@@ -164,6 +177,7 @@ namespace PlayFab
                 else if (request.FunctionName == "AddGold")
                     a.Gold += JsonSerializer.SerializeToElement(request.FunctionParameter).GetProperty("p_ammount").GetInt32();
                 else throw new Refusal("Unknown cloud script function " + request.FunctionName);
+                Save();
                 return new ExecuteCloudScriptResult();
             }, resultCallback, errorCallback);
         }
@@ -174,6 +188,7 @@ namespace PlayFab
             {
                 if (string.IsNullOrEmpty(request.DisplayName)) throw new Refusal("Display name is empty");
                 a.DisplayName = request.DisplayName;
+                Save();
                 return new UpdateUserTitleDisplayNameResult { DisplayName = a.DisplayName };
             }, resultCallback, errorCallback);
         }
@@ -183,7 +198,11 @@ namespace PlayFab
         {
             Account account;
             bool created = !s_Accounts.TryGetValue(key, out account) && create;
-            if (created) s_Accounts[key] = account = new Account { PlayFabId = (s_Accounts.Count + 1).ToString("X16"), Gold = Title.StartingGD };
+            if (created)
+            {
+                s_Accounts[key] = account = new Account { PlayFabId = (s_Accounts.Count + 1).ToString("X16"), Gold = Title.StartingGD };
+                Save();
+            }
             Send(() =>
             {
                 if (account == null) { errorCallback?.Invoke(new PlayFabError { Api = api, ErrorMessage = "User not found" }); return; }
