@@ -15,6 +15,15 @@ namespace Tests
     {
         static ArsenalWindow Arsenal { get { return Object.FindObjectOfType<ArsenalWindow>(); } }
 
+        /// <summary>Registers the kills at PlayFab and signs in again; returns what the sign-in printed.</summary>
+        string KillAndSignInAgain(int kills)
+        {
+            for (int i = 0; i < kills; i++) PlayFabWrapper.Instance.CS_RegisterKill();
+            Run("wait 0.1");
+            PlayFabWrapper.Instance.LoginAtPlayfab();
+            return Run("wait 0.5");
+        }
+
         [Fact]
         public void VersionCheck_SameVersionKeepsMainAndSignsIn()
         {
@@ -38,10 +47,7 @@ namespace Tests
             Assert.Equal(7, PlayFabWrapper.Instance.CatalogItems.Count);
             Assert.Equal(CustomAuthenticationType.Custom, PhotonNetwork.AuthValues.AuthType);
 
-            PlayFabWrapper.Instance.CS_RegisterKill();
-            Run("wait 0.1");
-            PlayFabWrapper.Instance.LoginAtPlayfab();
-            Assert.Contains("Request Player Statistic", Run("wait 0.5"));
+            Assert.Contains("Request Player Statistic", KillAndSignInAgain(1));
             Assert.Equal(1, PlayFabWrapper.Instance.GetPlayerStatistics("kills"));
             Assert.Equal(1, newPlayer);
 
@@ -94,10 +100,7 @@ namespace Tests
             Assert.Contains("label \"0/200\"", Show("QuestLabel"));
             Assert.StartsWith("QuestDone: inactive", Show("QuestDone"));
 
-            for (int i = 0; i < 200; i++) PlayFabWrapper.Instance.CS_RegisterKill();
-            Run("wait 0.1");
-            PlayFabWrapper.Instance.LoginAtPlayfab();
-            Run("wait 0.5");
+            KillAndSignInAgain(200);
             Assert.StartsWith("QuestDone: active", Show("QuestDone"));
             Assert.StartsWith("QuestActive: inactive", Show("QuestActive"));
             Assert.Equal(6, OnlineDatabase.Instance.PlayerEquipment.premium);
@@ -169,10 +172,8 @@ namespace Tests
             Assert.Contains("\"pistol\":\"Desert Eagle\"", saved);
 
             // The quest reward TMP goes to the main slot and into the battle's hotbar.
-            for (int i = 0; i < 200; i++) PlayFabWrapper.Instance.CS_RegisterKill();
-            Run("wait 0.1");
-            PlayFabWrapper.Instance.LoginAtPlayfab();
-            Run("wait 0.5", "click CatMain", "click Slot#3");
+            KillAndSignInAgain(200);
+            Run("click CatMain", "click Slot#3");
             Assert.Contains("text \"TMP\"", Show("WeaponName"));
             Run("click EquipBtn", "click BackBtn", "click PlayBtn", "wait 1", "click HotSlot2");
             Assert.Contains("label \"TMP\"", Show("HotSlot2"));
