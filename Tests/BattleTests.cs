@@ -183,6 +183,9 @@ namespace Tests
             Assert.True(Player.Aim.Active);
             Run("release ZoomBtn", "press ZoomBtn");
             Assert.False(Player.Aim.Active);
+
+            Player.EquippedItem.Set(null);
+            Assert.Contains("label \"\"", Show("AmmoText"));
         }
 
         [Fact]

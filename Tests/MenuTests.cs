@@ -32,6 +32,11 @@ namespace Tests
             Assert.StartsWith("UpdateWarning: inactive", Show("UpdateWarning"));
             Assert.Equal("1.0.0", OnlineDatabase.Instance.GameSettings.version);
             Assert.True(PlayFabClientAPI.IsClientLoggedIn());
+
+            // An unreachable balancer is reported.
+            Restart();
+            Host.Dispose();
+            Assert.Contains("Error:", Run("wait 1"));
         }
 
         [Fact]
@@ -77,6 +82,13 @@ namespace Tests
         [Fact]
         public void GameServerSignIn_RegistersGuestOnceAndLoadsProfile()
         {
+            // The game server goes down as registration starts: nothing is saved, the next start registers.
+            Run("wait 0.04");
+            Host.Dispose();
+            Assert.DoesNotContain("Exception", Run("wait 1"));
+            Assert.False(PlayerPrefs.HasKey("Authorization_Data"));
+            Restart();
+
             int updates = 0;
             OnlineDatabase.Instance.EventProfileUpdated.AddListener(() => updates++);
             SignIn();
@@ -153,6 +165,12 @@ namespace Tests
             Run("click CatMain", "click Slot#3");
             Assert.StartsWith("AchieveLbl: active", Show("AchieveLbl"));
             Assert.StartsWith("BuyBtn: inactive", Show("BuyBtn"));
+
+            // An item with no GD price can't be bought and shows no price.
+            PlayFabWrapper.Instance.CatalogItems.Find(i => i.ItemId == "Rifle").VirtualCurrencyPrices.Remove("GD");
+            Run("click Slot#2");
+            Assert.Contains("button disabled", Show("BuyBtn"));
+            Assert.Contains("label \"\"", Show("CostLbl"));
         }
 
         [Fact]
@@ -240,6 +258,14 @@ namespace Tests
             Run("click ServerEquipBtn", "wait 0.2");
             Assert.StartsWith("ServerEquippedLbl: active", Show("ServerEquippedLbl"));
             Assert.Equal(2, OnlineDatabase.Instance.PlayerEquipment.pistol);
+
+            // The game server goes down after the login that follows a purchase: the failed item and
+            // equipment loads change nothing.
+            Run("click Slot", "click ServerBuyBtn", "wait 0.02");
+            Host.Dispose();
+            Assert.DoesNotContain("Exception", Run("wait 0.2"));
+            Assert.Equal(2, OnlineDatabase.Instance.PlayerEquipment.pistol);
+            Assert.StartsWith("ServerBuyBtn: active", Show("ServerBuyBtn"));
         }
 
         [Fact]

@@ -181,8 +181,7 @@ namespace Tests
             Run("click HotSlot1");
             SetAmmo(Player.EquippedItem.Get(), 1, 0);
             Run("shoot", "wait 0.1");
-            Assert.NotEqual("Glock", Player.EquippedWeapon.Get().name);
-            Assert.True(Player.EquippedWeapon.Get().AmmoCharged > 0);
+            Assert.Equal("Shotgun 1", Player.EquippedWeapon.Get().name);
 
             SetAmmo(Player.EquippedItem.Get(), 0, 0);
             Run("wait 0.1");

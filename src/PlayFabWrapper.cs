@@ -287,6 +287,8 @@ public class PlayFabWrapper : MonoSingleton<PlayFabWrapper> {
 
     public bool HasVcToBuyItem(CatalogItem item)
     {
+        if (!item.VirtualCurrencyPrices.ContainsKey("GD"))
+            return false;
         int item_vc_price = (int)item.VirtualCurrencyPrices["GD"];
         if (Gold >= item_vc_price)
             return true;

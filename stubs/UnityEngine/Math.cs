@@ -59,6 +59,7 @@ namespace UnityEngine
     {
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static int FloorToInt(float f) { return (int)Math.Floor(f); }
+        public static float Round(float f) { return (float)Math.Round(f); }
         public static float Clamp01(float f) { return Math.Max(0, Math.Min(1, f)); }
         public static int Clamp(int value, int min, int max) { return Math.Max(min, Math.Min(max, value)); }
     }

@@ -85,7 +85,7 @@ namespace Digger.Database
 
         PlayerEquipment m_Equipment = new PlayerEquipment();
 
-        Item[] m_Items = null;// все предметы
+        Item[] m_Items = new Item[0];// все предметы
         StartBattle m_LastBattle = null;// Id последней битвы
 
         static OnlineDatabase m_Database;
@@ -186,6 +186,7 @@ namespace Digger.Database
 
                 if (onEndCallback != null) onEndCallback();
             }
+            else Debug.LogError(php.error);
         }
         public IEnumerator GetGameSettings(Action onEndCallback = null)
         {
@@ -198,6 +199,7 @@ namespace Digger.Database
 
                 if (onEndCallback != null) onEndCallback();
             }
+            else Debug.LogError(php.error);
         }
 
         public IEnumerator StartBattle(Action OnEndCallBack = null)
@@ -251,8 +253,11 @@ namespace Digger.Database
             yield return php;
             Debug.Log(php.text);
 
-            m_Equipment = JsonUtility.FromJson<PlayerEquipment>(php.text);
-            EventProfileUpdated.Send();
+            if (php.error == null)
+            {
+                m_Equipment = JsonUtility.FromJson<PlayerEquipment>(php.text);
+                EventProfileUpdated.Send();
+            }
 
             if (OnEndCallBack != null) OnEndCallBack();
         }
@@ -298,8 +303,11 @@ namespace Digger.Database
             yield return php;
             Debug.Log(php.text);
 
-            m_Items = JsonHelper.getJsonArray<Item>(php.text);
-            EventProfileUpdated.Send();
+            if (php.error == null)
+            {
+                m_Items = JsonHelper.getJsonArray<Item>(php.text);
+                EventProfileUpdated.Send();
+            }
 
             if (OnEndCallBack != null) OnEndCallBack();
         }
@@ -310,6 +318,7 @@ namespace Digger.Database
         public IEnumerator LoginAtServer(Action onEndCallback = null)
         {
             if (!PlayerPrefs.HasKey("Authorization_Data")) yield return RegisterNewGuest();
+            if (!PlayerPrefs.HasKey("Authorization_Data")) yield break;
             yield return LoginAsGuest();
             yield return GetItems();
             yield return GetEquipment();
@@ -343,13 +352,17 @@ namespace Digger.Database
             {
                 m_RegisterServer = JsonUtility.FromJson<RegisterServer>(php.text);
             }
+            else yield break;
 
             php = new WWW(m_ServersInfo[m_RegisterServer.server_id].url + "RegisterNewGuest.php");
             Debug.Log(php.url);
 
             yield return php;
-            m_AuthorizationData = JsonUtility.FromJson<AuthorizationData>(php.text);
-            SaveAuthorization(php.text);
+            if (php.error == null)
+            {
+                m_AuthorizationData = JsonUtility.FromJson<AuthorizationData>(php.text);
+                SaveAuthorization(php.text);
+            }
 
             if (OnEndCallback != null) OnEndCallback();
         }

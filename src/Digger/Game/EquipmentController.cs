@@ -95,6 +95,7 @@ namespace Digger.Game
                 }
 
                 m_PlayerEvents.ChangeEquippedItem.Try(hot, notify: false);
+                break;
             }
         }
 

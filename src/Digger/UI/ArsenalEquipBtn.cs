@@ -158,9 +158,8 @@ namespace Digger.UI
                     {
                         m_BuyBtn.GetComponent<UIButton>().isEnabled = true;
                     }
-                    // Unlike the grid slot, this indexes "GD" without a ContainsKey check, so an
-                    // item with no "GD" price throws KeyNotFoundException here.
-                    m_ItemCostLbl.text = string.Format("{0}", item.VirtualCurrencyPrices["GD"]);
+                    // An item with no "GD" price has no price to show, as in the grid slot.
+                    m_ItemCostLbl.text = item.VirtualCurrencyPrices.ContainsKey("GD") ? string.Format("{0}", item.VirtualCurrencyPrices["GD"]) : string.Empty;
                 }
             }
         }

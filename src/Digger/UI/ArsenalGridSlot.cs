@@ -138,13 +138,12 @@ namespace Digger.UI
             }
 
             var currentPlayFabWrapper = MonoSingleton<PlayFabWrapper>.Instance;
-            // Owned and achievement items never show a price; note the else branch re-shows the
-            // label even when no "GD" price was written above.
+            // Owned and achievement items never show a price, nor do items without a "GD" price.
             if (currentPlayFabWrapper.IsInInventory(item.ItemId) || currentPlayFabWrapper.IsAchievmentItem(item))
             {
                 m_CostLbl.gameObject.SetActive(false);
             }
-            else
+            else if (item.VirtualCurrencyPrices.ContainsKey("GD"))
             {
                 m_CostLbl.gameObject.SetActive(true);
             }

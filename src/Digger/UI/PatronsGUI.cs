@@ -43,7 +43,12 @@ namespace Digger.UI
                 m_CurItem.PropertyChanged.RemoveListener(OnChangeItemProperty);
             }
             m_CurItem = item;
-            // Assumes the new item is not null; unequipping to nothing would throw here.
+            // Unequipping to nothing clears the label.
+            if (m_CurItem == null)
+            {
+                Label.text = string.Empty;
+                return;
+            }
             m_CurItem.PropertyChanged.AddListener(OnChangeItemProperty);
 
             UpdateAmmoText();

@@ -94,9 +94,9 @@ namespace Digger.UI
         public void OnChangeTimer()
         {
             float maxTime = 600f;
-            // With 125.4 seconds elapsed, 474.6 remain, giving minutes 7 and seconds 54.6 shown as
-            // "7:55".
-            float timer = (maxTime - UltimateSurvival.GameController.GameModeEvents.MatchTime.Get());
+            // With 125.4 seconds elapsed, 474.6 remain, rounded to 475: minutes 7 and seconds 55,
+            // shown as "7:55".
+            float timer = Mathf.Round(maxTime - UltimateSurvival.GameController.GameModeEvents.MatchTime.Get());
 
             float minutes = Mathf.FloorToInt(timer / 60F);
             // Past the match length the remainder is negative and the text goes negative.
